@@ -2,13 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum GameState
-{
-	swipeReady,
-	collapsing,
-	outro,
-}
-
 public class HuntGameManager : MonoBehaviour {
 
 	bool useCombos;

@@ -83,7 +83,7 @@ public class HuntGameManager : MonoBehaviour {
 		float goodieProb = dayCount*2;
 		float badieProb = dayCount*1.5f;
 
-		Block.SetBlockProbabilities(1+badieProb, 1+goodieProb, 1+goodieProb, 1+goodieProb, 0);
+		Block.SetBlockProbabilities(1+goodieProb, 1+goodieProb, 1+goodieProb, 1+badieProb, 0);
 
 		audioMan = FindObjectOfType(typeof(AudioManager)) as AudioManager;
 		spriteManager = FindObjectOfType(typeof(BlockSpriteManager)) as BlockSpriteManager;

@@ -306,7 +306,6 @@ public class MatchGameManager : MonoBehaviour {
 			comboCount++;
 			comboText.text = "x" + comboCount;
 			score += comboCount * 100;
-            PlayerPrefs.SetInt("lastMatchScore", score);
 			scoreText.text = string.Empty + score;
 			comboScoreText.text = string.Empty + 100 * comboCount;
 			comboTimer = 0.4f;
@@ -314,6 +313,7 @@ public class MatchGameManager : MonoBehaviour {
 			comboCount = 0;
 			comboText.text = string.Empty;
 		}
+		PlayerPrefs.SetInt("lastMatchScore", score);
 
 		Debug.Log("bTypes " + swipeBlocks[0].GetBlockType() + " " + swipeBlocks[1].GetBlockType() + " " + swipeBlocks[2].GetBlockType());
 

@@ -41,6 +41,18 @@ public abstract class Play {
 
 	protected static BlockColumn[] Columns() => Object.FindObjectsOfType(typeof(BlockColumn)).Cast<BlockColumn>().OrderBy(c => c.transform.position.x).ToArray();
 
+	// From Start Scene to the first hunt day's board.
+	protected static void Hunt() {
+		Begin();
+		Do("tap hunt", "tap go");
+	}
+
+	// A swipe of the bottom row once its blocks are of these types, left to right.
+	protected static string Slash(int left, int middle, int right) {
+		Row(0, left, middle, right);
+		return Do("swipe 0 E");
+	}
+
 	// Sets the block types of a board row, left to right.
 	protected static void Row(int row, params int[] types) {
 		BlockColumn[] columns = Columns();
@@ -48,4 +60,23 @@ public abstract class Play {
 			columns[i].GetBlockAt(row).SetBlockType(types[i]);
 		}
 	}
+
+	// The bottom row is a combo of three fires where asked, else a mismatch, for 25 slashes: the moves.
+	protected static void PlayMatch(params int[] combos) {
+		for (int i = 0; i < 25; i++) {
+			bool combo = combos.Contains(i);
+			Slash(0, combo ? 0 : 1, combo ? 0 : 2);
+		}
+	}
+
+	// Raw touches, one a frame, as a finger gives them.
+	protected static void Touches(params Touch[] frames) {
+		foreach (Touch t in frames) {
+			Input.touches = new[] { t };
+			Engine.Frame();
+		}
+		Input.touches = new Touch[0];
+	}
+
+	protected static Touch At(Vector2 position, TouchPhase phase) => new Touch { position = position, phase = phase };
 }

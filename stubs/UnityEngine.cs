@@ -150,7 +150,7 @@ namespace UnityEngine {
 		public Vector3 localPosition;
 		public Quaternion localRotation;
 
-		public Quaternion rotation { get => localRotation; set => localRotation = value; }
+		public Quaternion rotation => localRotation;
 
 		public Vector3 position {
 			get => parentTransform == null ? localPosition : parentTransform.position + localPosition;

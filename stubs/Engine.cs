@@ -31,12 +31,9 @@ namespace UnityEngine {
 
 		internal static Component[] Components() => scene.SelectMany(g => g.components).ToArray();
 
-		// Keeps an object and its children out of the scene, as a prefab: it never wakes and Find never sees it.
+		// Keeps an object out of the scene, as a prefab: it never wakes and Find never sees it.
 		public static void Prefab(GameObject prefab) {
 			scene.Remove(prefab);
-			foreach (Transform child in prefab.transform.children) {
-				Prefab(child.gameObject);
-			}
 		}
 
 		// One frame: Start where due, Update, coroutines, then destroys and a pending level load.

@@ -183,9 +183,6 @@ namespace UnityEngine {
 		// The unsigned angle in degrees, 0 to 180.
 		public static float Angle(Vector2 from, Vector2 to) {
 			double lengths = Math.Sqrt((from.x * from.x + from.y * from.y) * (to.x * to.x + to.y * to.y));
-			if (lengths < 1e-15) {
-				return 0;
-			}
 			double cos = Math.Clamp((from.x * to.x + from.y * to.y) / lengths, -1, 1);
 			return (float)(Math.Acos(cos) * 180 / Math.PI);
 		}

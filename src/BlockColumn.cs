@@ -21,6 +21,7 @@ public class BlockColumn : MonoBehaviour {
 	
 	void Awake () {
 		blockList = new List<Block>();
+		fallSpeed = slowFallSpeed;
 		GenerateBlocks();
 		PositionBlocks();
 	}
@@ -59,8 +60,8 @@ public class BlockColumn : MonoBehaviour {
 			
 			if(currentY > dest) {
 				collapsing = true;
-				// A gap over 1.2 blocks switches to fast fall; speed only resets to slow when a
-				// block is removed.
+				// A gap over 1.2 blocks switches to fast fall; speed starts slow and only resets to
+				// slow when a block is removed.
 				if(currentY - dest > GameBoard.blockHeight * 1.2) {
 					fallSpeed = fastFallSpeed;
 				}
@@ -123,7 +124,7 @@ public class BlockColumn : MonoBehaviour {
 	/// Removes the block from the list but does not destroy its object; the caller owns it.
 	/// </summary>
 	public Block KillBlock(int pos) {
-		if(pos < blockList.Count) {
+		if(pos >= 0 && pos < blockList.Count) {
 			Block b = blockList[pos];
 			blockList.RemoveAt(pos);
 			// Each removal restarts the fall at slow speed until a large gap is found again.

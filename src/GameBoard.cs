@@ -528,7 +528,7 @@ public class GameBoard : MonoBehaviour {
 			
 		case Direction.SE:
 		case Direction.NW:
-			if(columns[0].HasBlock(T_FIRE) && columns[1].HasBlock(T_ACORN) && columns[2].HasBlock(T_ARROW))
+			if(columns[0].HasBlock(T_ARROW) && columns[1].HasBlock(T_ACORN) && columns[2].HasBlock(T_FIRE))
 			{
 				kFirst = columns[0].KillBlock(T_ARROW);
 				kSecond = columns[1].KillBlock(T_ACORN);
@@ -607,7 +607,7 @@ public class GameBoard : MonoBehaviour {
 			}
 
 			// play combo sound
-			if(combo != -1)
+			if(combo != -1 && audioMan != null)
 			{
 				if(combo == T_FIRE)
 				{
@@ -627,9 +627,9 @@ public class GameBoard : MonoBehaviour {
 				}
 			}
 			// play hurt sound
-			else if (swipeBlocks[0].GetBlockType() == T_BEAR 
+			else if (audioMan != null && (swipeBlocks[0].GetBlockType() == T_BEAR 
 			         || swipeBlocks[1].GetBlockType() == T_BEAR 
-			         || swipeBlocks[2].GetBlockType() == T_BEAR)
+			         || swipeBlocks[2].GetBlockType() == T_BEAR))
 			{
 				audioMan.PlaySound("sfx_hurt");
 			}

@@ -925,7 +925,7 @@ public class HuntGameManager : MonoBehaviour {
 		
 		Debug.Log("Killing block at sector " + sector + ": " + j + "," + k);
 		
-		columns[j].KillBlock(k);
+		Destroy(columns[j].KillBlock(k).gameObject);
 		RefillBlocks();
 	}
 

@@ -98,9 +98,9 @@ public class HuntGetCoinsManager : MonoBehaviour {
 
         if (!Advertisement.isReady() || !Advertisement.isSupported) {
             adButton.SetActive(false);
-        
+        } else {
+            adButton.SetActive(true);
         }
-        adButton.SetActive(true);
     }
 
     /// <summary>

@@ -318,9 +318,8 @@ public class MatchGameManager : MonoBehaviour {
 		Debug.Log("bTypes " + swipeBlocks[0].GetBlockType() + " " + swipeBlocks[1].GetBlockType() + " " + swipeBlocks[2].GetBlockType());
 
 		statDisplay.SubtractMoves(1);
-		// The game ends once moves drop below zero, so the move that brings the count to zero
-		// still gets played.
-		if (statDisplay.movesLeft < 0) {
+		// The game ends with the move that brings the count to zero.
+		if (statDisplay.movesLeft <= 0) {
 			EndGame();
 		}
 	}
@@ -340,7 +339,7 @@ public class MatchGameManager : MonoBehaviour {
 
 		Debug.Log("Killing block at sector " + sector + ": " + col + "," + r);
 
-		columns[col].KillBlock(r);
+		Destroy(columns[col].KillBlock(r).gameObject);
 		RefillBlocks();
 	}
 

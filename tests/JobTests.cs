@@ -29,7 +29,7 @@ public class JobTests : Play {
 		Assert.Equal("Try again.", Text("bodyText"));
 		Do("wait 2.5", "swipe 0 NE", "wait 2.5");
 		Assert.Equal("5", Text("flameCounter"));
-		Do("tap next", "swipe 0 E", "swipe 0 E", "swipe 0 E", "swipe 0 E", "wait 2.5");
+		Do("tap next", "swipe 0 N", "swipe 4 SE", "swipe 1 N", "swipe 2 N", "swipe 0 E", "wait 2.5");
 		Assert.Equal("7", Text("flameCounter"));
 		Do("tap next", "swipe 4 SE", "swipe 0 E", "swipe 0 E", "swipe 0 E", "wait 3.5");
 		Assert.Equal("1", Text("bearCounter"));
@@ -222,6 +222,9 @@ public class JobTests : Play {
 		Do("tap coins", "tap ad");
 		Assert.Equal("35 coins added!!", Text("coinsAddedNotifier"));
 		Assert.Equal("35", Text("coinCountText"));
+		UnityEngine.Advertisements.Advertisement.Reset();
+		((HuntGetCoinsManager)Object.FindObjectOfType(typeof(HuntGetCoinsManager))).UpdateDisplay();
+		Assert.DoesNotContain("buttons: ad,", Program.Show());
 		Do("tap exit");
 		Assert.Equal("Start Scene", PlayerPrefs.GetString("returnScene"));
 		Assert.Equal("35", Text("coinCount"));
@@ -264,7 +267,7 @@ public class JobTests : Play {
 		Slash(0, 1, 2);
 		Slash(0, 0, 0);
 		Assert.Equal("700", Text("scoreText"));
-		for (int i = 5; i < 24; i++) {
+		for (int i = 5; i < 23; i++) {
 			Slash(0, 1, 2);
 		}
 		Assert.Equal("Match Game", Levels.current);

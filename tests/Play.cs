@@ -61,9 +61,9 @@ public abstract class Play {
 		}
 	}
 
-	// The bottom row is a combo of three fires where asked, else a mismatch, for 25 slashes: the moves.
+	// The bottom row is a combo of three fires where asked, else a mismatch, for 24 slashes: the moves.
 	protected static void PlayMatch(params int[] combos) {
-		for (int i = 0; i < 25; i++) {
+		for (int i = 0; i < 24; i++) {
 			bool combo = combos.Contains(i);
 			Slash(0, combo ? 0 : 1, combo ? 0 : 2);
 		}

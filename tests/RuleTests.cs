@@ -108,6 +108,9 @@ public class RuleTests : Play {
 	public void ColumnsRefillAndFallFastIntoPlace() {
 		Hunt();
 		BlockColumn column = Columns()[0];
+		column.GetBlockAt(6).transform.localPosition += Vector3.up * GameBoard.blockHeight;
+		Do("wait 0.4");
+		Assert.False(column.collapsing);
 		Block fourth = column.GetBlockAt(3);
 		Do("swipe 0 N");
 		Assert.Equal(7, column.GetBlockListSize());
